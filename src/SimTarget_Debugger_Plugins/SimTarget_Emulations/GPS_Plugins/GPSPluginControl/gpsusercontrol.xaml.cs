@@ -330,7 +330,7 @@ namespace GPSPluginControl
                 }
             }
 
-            if (gpsData.Field == "HorUncEllipseSemiMajor")
+            if (gpsData.Field == "horUncEllipseSemiMajor")
             {
                 if ((dwFlags & VALID_HOR_UNC_ELLI_SEMI_MAJ) == VALID_HOR_UNC_ELLI_SEMI_MAJ)
                 {
@@ -342,7 +342,7 @@ namespace GPSPluginControl
                 }
             }
 
-            if (gpsData.Field == "HorUncEllipseSemiMinor")
+            if (gpsData.Field == "horUncEllipseSemiMinor")
             {
                 if ((dwFlags & VALID_HOR_UNC_ELLI_SEMI_MIN) == VALID_HOR_UNC_ELLI_SEMI_MIN)
                 {
@@ -357,6 +357,18 @@ namespace GPSPluginControl
             if (gpsData.Field == "ellipseOrientationAzimuth")
             {
                 if ((dwFlags & VALID_ELLI_ORI_AZIMUTH) == VALID_ELLI_ORI_AZIMUTH)
+                {
+                    gpsData.UseData = true;
+                }
+                else
+                {
+                    gpsData.UseData = false;
+                }
+            }
+
+            if (gpsData.Field == "altitudeUnc")
+            {
+                if ((dwFlags & VALID_ALT_UNC) == VALID_ALT_UNC)
                 {
                     gpsData.UseData = true;
                 }
@@ -406,6 +418,18 @@ namespace GPSPluginControl
             if (gpsData.Field == "verUncConfidence")
             {
                 if ((dwFlags & VALID_UNCERTAINTY_CONFIDENCE_VERTICAL) == VALID_UNCERTAINTY_CONFIDENCE_VERTICAL)
+                {
+                    gpsData.UseData = true;
+                }
+                else
+                {
+                    gpsData.UseData = false;
+                }
+            }
+
+            if (gpsData.Field == "magneticVariation")
+            {
+                if ((dwFlags & VALID_MAGNETIC_VARIATION) == VALID_MAGNETIC_VARIATION)
                 {
                     gpsData.UseData = true;
                 }
@@ -658,7 +682,7 @@ namespace GPSPluginControl
                 }
             }
 
-            if (gpsData.Field == "HorUncEllipseSemiMajor")
+            if (gpsData.Field == "horUncEllipseSemiMajor")
             {
                 if (gpsData.UseData)
                 {
@@ -666,7 +690,7 @@ namespace GPSPluginControl
                 }
             }
 
-            if (gpsData.Field == "HorUncEllipseSemiMinor")
+            if (gpsData.Field == "horUncEllipseSemiMinor")
             {
                 if (gpsData.UseData)
                 {
@@ -679,6 +703,14 @@ namespace GPSPluginControl
                 if (gpsData.UseData)
                 {
                     flag = VALID_ELLI_ORI_AZIMUTH;
+                }
+            }
+
+            if (gpsData.Field == "altitudeUnc")
+            {
+                if (gpsData.UseData)
+                {
+                    flag = VALID_ALT_UNC;
                 }
             }
 
@@ -711,6 +743,14 @@ namespace GPSPluginControl
                 if (gpsData.UseData)
                 {
                     flag = VALID_UNCERTAINTY_CONFIDENCE_VERTICAL;
+                }
+            }
+
+            if (gpsData.Field == "magneticVariation")
+            {
+                if (gpsData.UseData)
+                {
+                    flag = VALID_MAGNETIC_VARIATION;
                 }
             }
 
