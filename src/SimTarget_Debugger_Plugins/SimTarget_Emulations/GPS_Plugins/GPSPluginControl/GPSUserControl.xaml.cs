@@ -508,7 +508,7 @@ namespace GPSPluginControl
             }
         }
 
-        private void _getSettingsButton_Click(object sender, RoutedEventArgs e)
+        private void _discardButton_Click(object sender, RoutedEventArgs e)
         {
             GetAllSettings();
         }
